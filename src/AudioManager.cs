@@ -1,12 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-// enumerator
-public enum EFadeType
-{
-    In,
-    Out
-}
 /// <summary>
 /// Needs at least four AudioSource components on this GameObject; Awake takes them by index and
 /// throws if there are fewer.

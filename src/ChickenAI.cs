@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class ChickenAI : MonoBehaviour
 {
-	public enum ChickenState {Wander,Grabbed,Carried,MoveToSaftey,HuntPrey,DragPrey };
+	public enum ChickenState {Wander,Grabbed,Carried,MoveToSaftey,HuntPrey,DragPrey,Passive };
 	public int DefaultLayer;
 	public int DraggedLayer;
 	public int ChainedLayer;

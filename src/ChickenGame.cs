@@ -620,8 +620,8 @@ public class ChickenGame : MonoBehaviour
 
 	private IEnumerator FadeAudio(AudioSource myAudio, float timer, EFadeType fadeType)
 	{
-		float start = fadeType == EFadeType.FadeIn ? 0f : 1f;
-		float end = fadeType == EFadeType.FadeIn ? 1f : 0f;
+		float start = fadeType == EFadeType.In ? 0f : 1f;
+		float end = fadeType == EFadeType.In ? 1f : 0f;
 		float progress = 0f;
 		float step = 1f / timer;
 		while (progress <= 1f)

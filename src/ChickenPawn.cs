@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 using System;
-using AssemblyCSharp;
 
 /// <summary>
 /// Draggable, chainable farm-animal piece. It is pooled, so Start runs once and later reuse relies
@@ -430,7 +429,7 @@ public class ChickenPawn : MonoBehaviour
 	{
 		if (gameObject.GetComponent<ChickenPawn_Chicken>() != null)
 		{ 
-			if(myType == ChickenPawnType.EPT_Chicken)
+			if(myType == ChickenPawnType.CHICKEN_PEN)
 			{
 				return "Chicken";
 			}

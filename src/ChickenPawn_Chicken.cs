@@ -56,7 +56,7 @@ public class ChickenPawn_Chicken : ChickenPawn
         public float lastBumpTime;
 
         // Effects
-        public ChickenPawn_Chicken.TimeoutStage currentTimeOutStage;
+        public TimeoutStage currentTimeOutStage;
         public GameObject CarriedPS; // Particle system for when chicken is grabbed by fox
         public GameObject CarriedTrailPS;
         public GameObject StageOneTimeOutPS;

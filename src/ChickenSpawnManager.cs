@@ -123,7 +123,7 @@ public class ChickenSpawnManager : MonoBehaviour
 
         for (int i = 0; i < ChickenCount; ++i)
         {
-            if (((ChickenPawn_Chicken)ChickensInPlay[i]).currentTimeOutStage >= ChickenPawn_Chicken.ETimeOutStage.ETOS_TimeOut_One)
+            if (((ChickenPawn_Chicken)ChickensInPlay[i]).currentTimeOutStage >= TimeoutStage.TO_STAGE_ONE)
             {
                 WanderingChicks++;
             }
