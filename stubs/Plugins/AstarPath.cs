@@ -14,7 +14,7 @@ public class AstarPath : MonoBehaviour
 
 	static AstarPath current;
 	// The scene's graph; found again in the loaded scene after a Reset or a scene change.
-	public static AstarPath active
+	public static new AstarPath active
 	{
 		get
 		{
