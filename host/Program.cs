@@ -29,13 +29,17 @@ public static class Program
 		}
 		string line;
 		while ((line = Console.ReadLine()) != null)
-		{
-			int hash = line.IndexOf('#');
-			if (hash >= 0) line = line.Substring(0, hash);
-			string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length > 0 && !Run(w)) Console.WriteLine(Usage);
-		}
+			if (!Command(line)) Console.WriteLine(Usage);
 		return 0;
+	}
+
+	/// <summary>Plays one typed command (the tests feed the game through it too); false if it is not one.</summary>
+	public static bool Command(string line)
+	{
+		int hash = line.IndexOf('#');
+		if (hash >= 0) line = line.Substring(0, hash);
+		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		return w.Length == 0 || Run(w);
 	}
 
 	static bool Run(string[] w)
