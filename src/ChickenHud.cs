@@ -1195,7 +1195,7 @@ public class ChickenHud : MonoBehaviour
         }
         for (int i = 0; i < 6; i++)
         {
-            if (i < scoreTiers.Length - 1)
+            if (i < tiers.Length)
                 scoreTiers[i] = tiers[i];
         }
     }

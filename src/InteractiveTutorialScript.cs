@@ -58,9 +58,7 @@ public class InteractiveTutorialScript : MonoBehaviour
 		
 		// BlockBomb stays 1 while the tutorial exists and is reset to 0 in OnDestroy.
 		PlayerPrefs.SetInt("BlockBomb", 1);
-		// The count is read from "nNumberOfTutorialsPlayed" but written to "nNumberOfTutorials",
-		// so the stored value is always the first key's value plus one.
-		int numTutorials = PlayerPrefs.GetInt("nNumberOfTutorialsPlayed");
+		int numTutorials = PlayerPrefs.GetInt("nNumberOfTutorials");
 		numTutorials += 1;
 		PlayerPrefs.SetInt("nNumberOfTutorials", numTutorials);
 		
