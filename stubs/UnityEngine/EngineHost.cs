@@ -372,9 +372,9 @@ namespace UnityEngine
 			Send("Update");
 			RunInvokes();
 			RunCoroutines();
+			ParticleEmitter.Advance(dt);
 			Send("LateUpdate");
 			AudioSource.Advance(FrameTime);
-			ParticleEmitter.Advance(dt);
 			RunGUI();
 			foreach (Object o in pendingDestroy.ToArray()) DestroyNow(o);
 			pendingDestroy.Clear();
