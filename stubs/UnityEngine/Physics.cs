@@ -134,9 +134,7 @@ namespace UnityEngine
 
 		static void Send(GameObject go, string message, object arg)
 		{
-			if (go.destroyed || !go.activeSelf) return;
-			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed && EngineHost.Has(c, message)) EngineHost.Call(c, message, arg);
+			if (!go.destroyed) go.SendMessage(message, arg);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
