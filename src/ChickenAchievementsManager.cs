@@ -50,7 +50,7 @@ public class ChickenAchievementsManager : ScriptableObject
         //Set its ID for open feint
         EA.ID = ID;
         //Add the entry to the AchievementEntries
-        AchievementEntries.Add(achievement, EA);
+        AchievementEntries[achievement] = EA;
     }
     private void SetAchievementUnlocked(EAchievement achievement, bool hasUnlocked)
     {

@@ -372,5 +372,25 @@ namespace Tests
 			Assert.False(Playing("AchievementUnlockedSound"));
 			Play.NoExceptions();
 		}
+
+		[Fact]
+		public void SigningInAfterAnUnsignedUnlockKeepsTheMenuWorkingAndSubmitsTheUnlockAgain()
+		{
+			Play.Start("ChickenMenuScene");
+			EngineHost.LoadLevel("Farm");
+			Assert.Equal(0, RoundOver(0f));
+			Tap("MainMenuButton");
+			UntilLeft(6f);
+			for (int f = 0; f < 300 && Application.loadedLevelName != "ChickenMenuScene"; f++) EngineHost.Step(1);
+			SignInAtTheMenu();
+			Play.NoExceptions();
+			Play.Do("key Escape");
+			Assert.Contains("[OpenFeint] dialog", EngineHost.Log);
+
+			EngineHost.LoadLevel("Farm");
+			Assert.Equal(0, RoundOver(0f));
+			Assert.Contains(DancesWithFoxes, OpenFeintFacade.GetInstance().Achievements);
+			Play.NoExceptions();
+		}
 	}
 }
