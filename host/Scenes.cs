@@ -80,11 +80,12 @@ public static class Scenes
 		return e;
 	}
 
-	/// <summary>A child effect object carrying a particle emitter.</summary>
+	/// <summary>A child effect object carrying a particle emitter and the renderer that shows it.</summary>
 	static GameObject Effect(string name, Transform parent, float energy)
 	{
 		GameObject go = Obj(name, parent, Vector3.zero);
 		Emitter(go, energy * 0.5f, energy, 20f);
+		go.AddComponent<Renderer>();
 		return go;
 	}
 
@@ -356,6 +357,7 @@ public static class Scenes
 		// ---- rain: an emitter over the field whose long-lived drops burst into splashes
 		GameObject splash = Obj("RainSplash");
 		Emitter(splash, 0.3f, 0.5f, 20f);
+		splash.AddComponent<Renderer>();
 		splash.AddComponent<SelfDestructPS>();
 		EngineHost.MakePrefab(splash);
 		GameObject rain = Obj("Rain", null, V(0f, 10f, 0f));
@@ -409,12 +411,13 @@ public static class Scenes
 		return spawner;
 	}
 
-	/// <summary>A pooled effect: an empty root with one emitting child that returns the root to the pool.</summary>
+	/// <summary>A pooled effect: an empty root with one emitting child, shown under the root's name, that returns the root to the pool.</summary>
 	static GameObject PooledEffect(string name)
 	{
 		GameObject root = Obj(name);
-		GameObject particles = Obj("Particles", root.transform, Vector3.zero);
+		GameObject particles = Obj(name, root.transform, Vector3.zero);
 		Emitter(particles, 0.5f, 1f, 30f);
+		particles.AddComponent<Renderer>();
 		particles.AddComponent<SelfDestructPooledPS>();
 		return EngineHost.MakePrefab(root);
 	}

@@ -122,8 +122,9 @@ namespace Tests
 			LevelsBrowser browser = Browser();
 			Play.Do("click 650 146");                  // the next level's preview, right of the centre one
 			Assert.Equal(1, browser.selectedLevelIndex);
-			Play.Wait(3f);
-			Assert.True(Drawn("button", "LevelsPreviews2").Rect.Contains(new Vector2(Screen.width / 2f, Screen.height / 2f)));
+			Play.Wait(1.5f);
+			Rect centred = Drawn("button", "LevelsPreviews2").Rect;
+			Assert.InRange(centred.x + centred.width / 2f, Screen.width / 2f - 2f, Screen.width / 2f + 2f);
 
 			Click("LevelsPreviews2");
 			Play.Wait(4f);

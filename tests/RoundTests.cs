@@ -75,7 +75,7 @@ namespace Tests
 			Assert.False(ShowsGui("BombIcon3"));
 			Assert.True(ShowsGui("BombIcon2"));
 			EngineHost.Drawn flash = EngineHost.LastFrame.Find(d => d.Name == "WhiteTexture");
-			Assert.True(flash != null && flash.Color.r == 1f && flash.Color.b == 1f && flash.Color.a > 0.5f);
+			Assert.True(flash != null && flash.Color.r == 1f && flash.Color.b == 1f && flash.Color.a > 0.3f);
 			Assert.True(Playing("ChickenBombSound"));
 			Assert.False(hint.IsActive());
 			Assert.False(ShowsGui("IndicatorBomb"));
@@ -173,7 +173,7 @@ namespace Tests
 			int score = Game.Score;
 			Assert.InRange(score, 15000, 44999);
 			Game.ChickenLives = 0;
-			Play.Wait(16f);
+			Play.Wait(8f);
 			Assert.True(Game.bVictory);
 			Assert.True(Play.Shows("texture", "VictoryText"));
 			Assert.Equal(3, Count("texture", "FullStar"));

@@ -17,10 +17,16 @@ namespace UnityEngine
 			public string Kind, Name, Text;
 			public Rect Rect;
 			public Color Color;
+			public bool Loop;
+			public float Volume = 1f;
 			public override string ToString()
 			{
-				return string.Format("{0} {1}{2} at ({3:0},{4:0}) {5:0}x{6:0}{7}", Kind, Name,
+				if (Kind == "sound")
+					return string.Format("sound {0} on {1}{2}{3}", Name, Text, Loop ? " loop" : "",
+						Volume < 1f ? string.Format(" volume {0:0.00}", Volume) : "");
+				return string.Format("{0} {1}{2} at ({3:0},{4:0}) {5:0}x{6:0}{7}{8}", Kind, Name,
 					Text == null ? "" : " \"" + Text.Replace("\n", "\\n") + "\"", Rect.x, Rect.y, Rect.width, Rect.height,
+					Color.r < 1f || Color.g < 1f || Color.b < 1f ? string.Format(" rgb ({0:0.00},{1:0.00},{2:0.00})", Color.r, Color.g, Color.b) : "",
 					Color.a < 1f ? string.Format(" alpha {0:0.00}", Color.a) : "");
 			}
 		}
@@ -389,10 +395,11 @@ namespace UnityEngine
 
 		static void RunGUI()
 		{
+			// Unity sends a Layout event before each other event.
 			List<EventType> events = new List<EventType>();
-			if (Input.GetMouseButtonDown(0)) events.Add(EventType.MouseDown);
-			if (Input.GetMouseButtonUp(0)) events.Add(EventType.MouseUp);
-			events.Add(EventType.Repaint);
+			if (Input.GetMouseButtonDown(0)) events.AddRange(new[] { EventType.Layout, EventType.MouseDown });
+			if (Input.GetMouseButtonUp(0)) events.AddRange(new[] { EventType.Layout, EventType.MouseUp });
+			events.AddRange(new[] { EventType.Layout, EventType.Repaint });
 			recording = new List<Drawn>();
 			foreach (EventType type in events)
 			{
@@ -419,6 +426,8 @@ namespace UnityEngine
 				Vector3 p = cam.WorldToScreenPoint(r.transform.position);
 				recording.Add(new Drawn { Kind = "object", Name = r.name, Rect = new Rect(p.x, p.y, 0f, 0f), Color = Color.white });
 			}
+			foreach (AudioSource s in LiveComponents<AudioSource>())
+				if (s.isPlaying) recording.Add(new Drawn { Kind = "sound", Name = s.clip.name, Text = s.name, Loop = s.loop, Volume = s.volume });
 			LastFrame = recording;
 		}
 

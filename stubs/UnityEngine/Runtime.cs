@@ -47,7 +47,7 @@ namespace UnityEngine
 		public static void DrawSphere(Vector3 center, float radius) { }
 	}
 
-	public enum EventType { MouseDown, MouseUp, Repaint }
+	public enum EventType { MouseDown, MouseUp, Repaint, Layout }
 	public class Event
 	{
 		public static Event current;
