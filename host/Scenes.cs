@@ -195,7 +195,7 @@ public static class Scenes
 
 		Credits credits = Obj("Credits").AddComponent<Credits>();
 		credits.enabled = false;
-		credits.CreditsImage = Tex("CreditsImage", 480, 800);
+		credits.CreditsImage = Tex("CreditsImage", 800, 480);
 
 		// A slowly turning decoration behind the menu.
 		GameObject cube = Obj("Cube", null, V(14f, 0f, 6f), V(3f, 3f, 3f));

@@ -203,7 +203,7 @@ public class AudioManager : MonoBehaviour
 
             myAudio.volume = Mathf.Lerp(start, end, i);
 
-            yield return new WaitForSeconds(step*Time.deltaTime);
+            yield return null;
 
         }
     }// end FadeAudio

@@ -76,11 +76,13 @@ public abstract class BaseTutorialState
         textColor.a += (0.015f * fadeRate * 0.25f);
         Transform textTransform = theText.transform;
         Vector3 vScale = theText.transform.localScale;
-        // Returns true without storing the color, so alpha stays just under 1 and further calls
-        // keep returning true.
+        // Clamped to exactly 1 with the large size, so further calls keep returning true.
         if (textColor.a >= 1.0f)
         {
             vScale = new Vector3(textLargeX, textLargeY, 1.0f);
+            theText.transform.localScale = vScale;
+            textColor.a = 1.0f;
+            theText.material.color = textColor;
             return true;
         }
 

@@ -27,13 +27,13 @@ public class ChickenAI_Chicken : ChickenAI {
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if (collider.gameObject != null && collider.gameObject.GetComponent<ChickenAI_Fox>() != null)
+		if (other.gameObject != null && other.gameObject.GetComponent<ChickenAI_Fox>() != null)
 		{
-			collider.gameObject.GetComponent<ChickenAI_Fox>().CheckHunt(collider);
+			other.gameObject.GetComponent<ChickenAI_Fox>().CheckHunt(collider);
 		}
-		else if (collider.gameObject != null && collider.gameObject.GetComponent<ChickenAI_Chicken>() != null)
+		else if (other.gameObject != null && other.gameObject.GetComponent<ChickenAI_Chicken>() != null)
 		{
-			ChickenPawn chickenPawn = collider.gameObject.GetComponent<ChickenPawn>();
+			ChickenPawn chickenPawn = other.gameObject.GetComponent<ChickenPawn>();
 			// Skips its own pawn so a chicken never chains to itself.
 			if (chickenPawn == null || chickenPawn == this.myPawn)
 			{

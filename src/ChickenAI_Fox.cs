@@ -310,8 +310,8 @@ public class ChickenAI_Fox : ChickenAI
                     this.currentGrabbedPrey.SetTargeted(null);
                 }
                 this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.currentPrey = null;
                 this.GoToState(ChickenAI.ChickenState.DragPrey);
+                this.currentPrey = null;
             }
         }
         else
@@ -349,8 +349,8 @@ public class ChickenAI_Fox : ChickenAI
                     this.currentGrabbedPrey.SetTargeted(null);
                 }
                 this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.currentPrey = null;
                 this.GoToState(ChickenAI.ChickenState.DragPrey);
+                this.currentPrey = null;
             }
         }
         return;
@@ -371,8 +371,8 @@ public class ChickenAI_Fox : ChickenAI
                     this.currentGrabbedPrey.SetTargeted(null);
                 }
                 this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.currentPrey = null;
                 this.GoToState(ChickenAI.ChickenState.DragPrey);
+                this.currentPrey = null;
             }
         }
         else
@@ -407,12 +407,12 @@ public class ChickenAI_Fox : ChickenAI
                 return;
             }
         }
-        this.PreviousStandLocation = this.myTransform.position;
         // A repeat rate of 0 with InvokeRepeating gives a single call after StuckTimerCheckDelay
         // (5.5 s, set in Start). The IsInvoking guard keeps frame-by-frame calls from stacking
-        // timers.
+        // timers, and the check measures from where the fox stood when it was scheduled.
         if ((!this.IsInvoking("CheckStuckTimer")))
         {
+            this.PreviousStandLocation = this.myTransform.position;
             base.InvokeRepeating("CheckStuckTimer", this.StuckTimerCheckDelay, 0f);
         }
         // If the volume cannot be reached, the fox heads to the graph node nearest it instead.

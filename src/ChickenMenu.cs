@@ -354,6 +354,8 @@ public class ChickenMenu : MonoBehaviour {
             {
                 curOpenFeintOpacity = 1;
                 ChickenAchievementsManager.GetInstance().Initialize();
+                // The request ends once the login has completed, so the button pulses until then.
+                requestedOpenFeintLogin = false;
             }
             else
             {
@@ -370,9 +372,6 @@ public class ChickenMenu : MonoBehaviour {
             {
                 curOpenFeintOpacitySign = -curOpenFeintOpacitySign;
             }
-            // The request is cleared after a single pass, so the block runs only once per login
-            // request.
-            requestedOpenFeintLogin = false;
         }
     }
 
@@ -388,8 +387,8 @@ public class ChickenMenu : MonoBehaviour {
         }
         else
         {
-            // The flag makes the next Update check the login result. If the user is not logged in,
-            // that check opens the dashboard again.
+            // The flag makes each Update check the login result until the login completes. While
+            // the user is not logged in, that check opens the dashboard again.
             requestedOpenFeintLogin = true;
             OpenFeintFacade.GetInstance().Init();
             OpenFeintFacade.GetInstance().OpenDashboard();

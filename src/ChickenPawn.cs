@@ -571,9 +571,10 @@ public class ChickenPawn : MonoBehaviour
 		Ray CameraRay = PlaneCamera.ScreenPointToRay(mousePosition);
 		
 		RaycastHit planeHit;
-		// Only layer 8 is tested. If nothing on that layer is hit, the default RaycastHit is
-		// returned and its point is the zero vector.
-		Physics.Raycast(CameraRay, out planeHit, float.PositiveInfinity, 1 << 8);
+		// Only layer 8 is tested. If nothing on that layer is hit, the point is the piece's own
+		// position, so a drag there holds it in place.
+		if (!Physics.Raycast(CameraRay, out planeHit, float.PositiveInfinity, 1 << 8))
+			planeHit.point = rigidbody.position;
 		
 		return planeHit;
 	}

@@ -247,7 +247,7 @@ public class ChickenPawn_Chicken : ChickenPawn
 			// resets timeSinceLevelLoad.
 			timer = Time.timeSinceLevelLoad;
 		}
-		// Every 30 seconds of counting halves TimeOutTime: 20 becomes 10 after 30 s, then 5 after
+		// Every 30 seconds of one count halves TimeOutTime: 20 becomes 10 after 30 s, then 5 after
 		// 60 s, so warnings and timeout arrive ever sooner.
 		while (timer > 30.0f) {
 			TimeOutTime *= 0.5f;
@@ -529,6 +529,8 @@ public class ChickenPawn_Chicken : ChickenPawn
         // A negative TimeOutTime turns the timeout off for this chicken.
         if (TimeOutTime < 0.0f)
             return;
+        // Each count starts its own 30 s measure, so time counted before a release is not added.
+        timer = 0.0f;
 
         // A chicken that already had a warning resumes further along, at the next stage's
         // threshold. With TimeOutTime 20, from stage one the count restarts at 11 of 20 s. Stages

@@ -72,12 +72,12 @@ public class ChickenPlayerController : MonoBehaviour
             RaycastHit hit; 
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             
-            // Layer mask 256 limits the ray to layer 8. On a miss touchPos keeps the last hit
-            // point.
+            // Layer mask 256 limits the ray to layer 8. On a miss nothing is grabbed this frame.
             if (Physics.Raycast(ray, out hit, Mathf.Infinity, 256))
             {
                 touchPos = hit.point;
             }
+            else return;
 
             // Sphere Casting
             Collider[] hitColliders = Physics.OverlapSphere(touchPos, DragRadius);

@@ -143,6 +143,8 @@ public class ChickenSpawnManager : MonoBehaviour
         if(ChickenCount > 20 || WanderingChicks > 5 || GrabbedChicks > 2)
         {
             if (!isTutorial) {
+                if (myGameInfo == null)
+                    SetGameInfo();
                 if (!bombIndicator.IsActive() && bombIndicator.ShouldIndicate() && myGameInfo.NumChickenBombs > 0)
                 {
                     bombIndicator.StartIndicator();
@@ -655,7 +657,6 @@ public class ChickenSpawnManager : MonoBehaviour
         {
             bNeedsChickenUpdate = true;
             ChickensInPlay.RemoveAt(CheckIndex);
-            return;
         }
         else
         {

@@ -26,8 +26,9 @@ public class Credits : MenuScreenObject
     {
         float screenPercent = .95f;
 
-        float h = ((1.0f * CreditsImage.width) / (1.0f * CreditsImage.height)) * Screen.width * (screenPercent);
-        // The image spans 95% of the screen width, with a 2.5% margin on each side.
-        GUI.DrawTexture(new Rect((Screen.width - (Screen.width * screenPercent))/2, (Screen.height - h)/2, Screen.width * screenPercent, h*screenPercent), CreditsImage);
+        float h = ((1.0f * CreditsImage.height) / (1.0f * CreditsImage.width)) * Screen.width * (screenPercent);
+        // The image spans 95% of the screen width, with a 2.5% margin on each side, keeps its
+        // aspect and is centred vertically.
+        GUI.DrawTexture(new Rect((Screen.width - (Screen.width * screenPercent))/2, (Screen.height - h)/2, Screen.width * screenPercent, h), CreditsImage);
     }
 }

@@ -86,17 +86,16 @@ public class InteractiveTutorialScript : MonoBehaviour
 		// A true return from the current stage means it is complete and the next stage is started.
 		if(theState.Update())
 		{
-			// Pre-increment sets eState and passes the new value; from STEP_FOUR this passes
-			// FINISHED, which matches no case in ChangeState, so theState is not replaced and the
-			// same stage object gets Init and Start again.
-			if(eState >= 0 && eState < eTutorialState.FINISHED)
+			// Pre-increment sets eState and passes the new value; STEP_FOUR is the last stage, so
+			// its completion goes to the achievement check instead.
+			if(eState >= 0 && eState < eTutorialState.STEP_FOUR)
 			{
 				ChangeState(++eState);
 			}
 			else
 			{
-				// Reached only once eState is FINISHED, and then on every frame where the stage's
-				// Update returns true.
+				// Reached once STEP_FOUR is complete, and then on every frame where its Update
+				// returns true.
 				Utilities.GetGame().GetAchievementsManager().CheckToUnlockAchievement(ChickenAchievementsManager.EAchievementCheckSet.EAC_TUTORIAL, 0);
 			}
 		}

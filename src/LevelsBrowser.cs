@@ -204,9 +204,8 @@ public class LevelsBrowser : MenuScreenObject
 			}
 			
 			DeltaX = curX - lastX;
-			// A drag right of more than 10% of screen width in one frame counts as a swipe;
-			// leftward deltas never meet this test and fall through to dragging.
-			if(DeltaX > Screen.width*0.1)
+			// A drag of more than 10% of screen width in one frame, either way, counts as a swipe.
+			if(Mathf.Abs(DeltaX) > Screen.width*0.1)
 			{
 				midSwipe = true;
 				// Shifting by half a screen moves the strip one slot, as slots are half a screen

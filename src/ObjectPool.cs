@@ -154,9 +154,11 @@ public class ObjectPool : MonoBehaviour
                 //no pooled objects, create a new , depends on onlyPooled var
                 else if (!onlyPooled)
                 {
-                    // New instances keep the "(Clone)" suffix and bypass the scale adjustments,
-                    // and so are not matched by name when returned to the pool.
-                    return Object.Instantiate(objectPrefabs[i]) as GameObject;
+                    // New instances bypass the scale adjustments. They take the prefab's name, so
+                    // they are matched when returned to the pool.
+                    GameObject newObj = Object.Instantiate(objectPrefabs[i]) as GameObject;
+                    newObj.name = objectPrefabs[i].name;
+                    return newObj;
                 }
                 // Only the first prefab with a matching name is considered; a null result means no
                 // match, or an empty pool when onlyPooled is set.

@@ -39,7 +39,8 @@ public class SelfDestructPooledPS : MonoBehaviour {
 		
 		if( EnablePool )
 		{
-			emitter.enabled = false;
+			if( emitter != null )
+				emitter.enabled = false;
 			
 			// Pools the parent, so this object must always sit under a parent.
 			ObjectPool.instance.PoolObject(gameObject.transform.parent.gameObject);

@@ -149,5 +149,6 @@ public class TextControl : MonoBehaviour {
 		}
 		
 		SwapMat.color = AltColor;
+		SwapingColor = AltColor;
 	}
 }

@@ -193,7 +193,7 @@ public class TutorialStageThree : BaseTutorialState
 			if(gCollectAllText.material.color.a != 0){
 				if(FadeTextOut(gCollectAllText))
 				{
-					gChickenChainText.enabled = false;
+					gCollectAllText.enabled = false;
 					theSpawnManager.MaxAllowedChickens = 12f;
 					theSpawnManager.TimeToReachMinChickenSpawnRate = 2;
 					theSpawnManager.TimeToReachMaxChickenSpawnCount = 6;

@@ -168,14 +168,21 @@ namespace Tests
 			Assert.Equal(6, given.Count);
 			Assert.Null(pool.GetObjectForType("Fox", true));
 
-			// not only pooled: a new copy, whose name is no prefab's, so the pool leaves it
+			// not only pooled: a new copy under the prefab's name, which the pool takes in and hands out again
 			GameObject extra = pool.GetObjectForType("Fox", false);
-			Assert.Equal("Fox(Clone)", extra.name);
+			Assert.Equal("Fox", extra.name);
 			Assert.DoesNotContain(extra, given);
+			pool.PoolObject(extra);
+			Assert.Same(extra, foxes.Single());
+			Assert.False(extra.active);
+			Assert.Same(extra, pool.GetObjectForType("Fox", true));
+			Assert.Empty(foxes);
+
+			// a name that is no prefab's: the pool leaves it
+			extra.name = "Fox(Clone)";
 			pool.PoolObject(extra);
 			Assert.Empty(foxes);
 			Assert.True(extra.active);
-			Assert.Null(extra.transform.parent);
 
 			pool.PoolObject(given[0]);
 			Assert.Same(given[0], foxes.Single());

@@ -131,6 +131,21 @@ namespace Tests
 			Assert.True(Shown("FloatingText", "3"));
 			Assert.Equal(10, game.ChickenLives);
 			Play.NoExceptions();
+
+			// on a screen wider than the field (1024 px: 51 units, the ground 44), a finger past the
+			// ground's edge holds the bird at the edge
+			int width = Screen.width;
+			Screen.width = 1024;
+			try
+			{
+				bird = FirstBirds(1)[0];
+				Play.Do("down " + Xy(bird.transform.position), "move 4 " + Xy(bird.transform.position).Split(' ')[1] + " 1.5", "wait 1");
+				Assert.Same(bird, bird.CurrentHolder.DraggedChicken);
+				Assert.InRange(bird.transform.position.x, -23f, -19f);
+				Play.Do("up");
+			}
+			finally { Screen.width = width; }
+			Play.NoExceptions();
 		}
 
 		[Fact]
@@ -368,6 +383,20 @@ namespace Tests
 			Assert.Equal(score + fox.BasePointValue, game.Score);
 			Assert.True(InPlay(prey));
 			Assert.Equal(lives, game.ChickenLives);
+
+			// a hunting fox that takes another bird dropped onto it leaves its chased bird free for the next fox
+			ChickenPawn_Chicken other = null;
+			Until(() => (hunter = FoxAI(f => f.CurrentState == ChickenAI.ChickenState.HuntPrey && f.currentPrey != null
+				&& Flat(f.transform.position, f.currentPrey.transform.position) > 8f)) != null
+				&& (other = Spawns.ChickensInPlay.Cast<ChickenPawn_Chicken>().FirstOrDefault(b => b != hunter.currentPrey && b.AllowDragging(hunter.GetComponent<Dragger>()))) != null, 40f);
+			prey = hunter.currentPrey;
+			Assert.Same(hunter, prey.TargetedBy);
+			Play.Do("down " + Xy(other.transform.position));
+			Steer(other, () => hunter.transform.position, () => Flat(other.transform.position, hunter.transform.position) < 1f);
+			Play.Do("up");
+			Until(() => hunter.currentGrabbedPrey != null, 2f);
+			Assert.Same(other, hunter.currentGrabbedPrey);
+			Assert.Null(prey.TargetedBy);
 			Play.NoExceptions();
 		}
 
@@ -401,6 +430,14 @@ namespace Tests
 		{
 			ChickenPawn_Chicken bird = FirstBirds(1)[0];
 			float limit = bird.TimeOutTime;
+			// let go before its first warning, its count starts over: seven counts of 5 s leave its time as it was
+			for (int i = 0; i < 7; i++)
+			{
+				RunTo(bird.TimeOutBeginTime + 5f);
+				Assert.Equal(0, Stage(bird));
+				Play.Do("click " + Xy(bird.transform.position), "wait 0.1");
+			}
+			Assert.Equal(limit, bird.TimeOutTime);
 			RunTo(bird.TimeOutBeginTime + limit * bird.StageOneTimeOutWarningPct + 0.2f);
 			Assert.Equal(1, Stage(bird));
 			Play.Do("click " + Xy(bird.transform.position), "wait 0.1");
@@ -432,12 +469,14 @@ namespace Tests
 			grid.SetNodes(false, new Bounds(Vector3.zero, new Vector3(100f, 10f, 100f)), false);
 			grid.SetNodes(true, new Bounds(fox.transform.position, Vector3.one * 0.1f), true);
 			int lives = game.ChickenLives;
+			// a stuck check measures 5.5 s from its start: the one running may still see the walk
+			// before the grid closed, the next sees the fox stand still
 			Until(() =>
 			{
 				if (!Spawns.FoxesInPlay.Contains(fox)) return true;
 				lives = game.ChickenLives;
 				return false;
-			}, 7f);
+			}, 11.5f);
 			Assert.True(Gone(fox));
 			Assert.True(InPlay(prey));
 			Assert.Null(prey.CurrentHolder);

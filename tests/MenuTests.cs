@@ -149,7 +149,9 @@ namespace Tests
 			Credits credits = Play.One<Credits>();
 			Click("CreditsButton");
 			Play.Wait(1.2f);
-			Assert.NotNull(Drawn("texture", "CreditsImage"));
+			// 95% of the screen's width, its own aspect (800 x 480), centred
+			Rect image = Drawn("texture", "CreditsImage").Rect;
+			Assert.Equal(new[] { 20f, 12f, 760f, 456f }, new[] { image.x, image.y, image.width, image.height }.Select(v => (float)System.Math.Round(v)));
 			Assert.Null(Drawn("button", "PlayButton"));
 			Play.Do("click 400 240");                  // still within the fade's lockout: nothing
 			Play.Wait(0.5f);

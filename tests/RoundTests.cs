@@ -22,7 +22,7 @@ namespace Tests
 			Play.Do(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", b.Rect.x + b.Rect.width / 2f, Screen.height - (b.Rect.y + b.Rect.height / 2f)));
 		}
 
-		// Drags the first bird into its own pen: the spawn manager learns its game from that capture.
+		// Drags the first bird into its own pen.
 		static void PenABird()
 		{
 			Play.Wait(3f);
@@ -59,8 +59,7 @@ namespace Tests
 		public void SpreadThrowsBombsThatClearTheFieldAndACrowdShowsTheHint()
 		{
 			Play.Start("Farm");
-			PenABird();
-			Crowd();
+			Crowd();   // before any capture or loss
 			BombIndicator hint = Play.One<BombIndicator>();
 			Assert.True(hint.IsActive());
 			Assert.True(ShowsGui("IndicatorBomb") && ShowsGui("TopArrow"));
