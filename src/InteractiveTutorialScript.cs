@@ -108,7 +108,7 @@ public class InteractiveTutorialScript : MonoBehaviour
 		STEP_THREE = 2,
 		STEP_FOUR = 3,
 		/// <summary>
-		/// Takes the value 4, one past the last step; Update treats it as the end bound.
+		/// Takes the value 4, one past the last step.
 		/// </summary>
 		FINISHED
 	}

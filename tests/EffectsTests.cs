@@ -183,6 +183,7 @@ namespace Tests
 			pool.PoolObject(extra);
 			Assert.Empty(foxes);
 			Assert.True(extra.active);
+			Assert.Null(extra.transform.parent);
 
 			pool.PoolObject(given[0]);
 			Assert.Same(given[0], foxes.Single());
