@@ -19,36 +19,33 @@ public class ChickenAI_Fox : ChickenAI
     public float HuntSearchInterval = 0.2f;
     public override void Awake()
     {
-        this.myFoxPawn = base.gameObject.GetComponent<ChickenPawn_Fox>();
-        this.Grabber = base.gameObject.GetComponent<Dragger>();
+        myFoxPawn = gameObject.GetComponent<ChickenPawn_Fox>();
+        Grabber = gameObject.GetComponent<Dragger>();
         base.Awake();
-        return;
     }
 
     public override void Start()
     {
-        this.StartTime = Time.timeSinceLevelLoad;
+        StartTime = Time.timeSinceLevelLoad;
         // The fox stays passive for MinNonAggressiveTime seconds before the first hunt attempt, so
         // it cannot grab a chicken the moment it spawns.
-        base.Invoke("BeginHunt", this.MinNonAggressiveTime);
-        this.StuckTimerCheckDelay = 5.5f;
+        Invoke("BeginHunt", MinNonAggressiveTime);
+        StuckTimerCheckDelay = 5.5f;
         base.Start();
-        return;
     }
 
     private void BeginHunt()
     {
         // If the pawn refuses to start hunting, the attempt is retried every HuntSearchInterval
         // seconds until it is allowed or the Passive state ends and cancels the pending invoke.
-        if (this.myFoxPawn.AllowHuntBegin())
+        if (myFoxPawn.AllowHuntBegin())
         {
-            this.GoToState(ChickenAI.ChickenState.HuntPrey);
+            GoToState(ChickenState.HuntPrey);
         }
         else
         {
-            base.Invoke("BeginHunt", this.HuntSearchInterval);
+            Invoke("BeginHunt", HuntSearchInterval);
         }
-        return;
     }
 
     /// <summary>
@@ -57,17 +54,16 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public void DropGrabbedActor()
     {
-        if (this.currentGrabbedPrey != null)
+        if (currentGrabbedPrey != null)
         {
-            ChickenPawn heldChicken = this.currentGrabbedPrey;
+            ChickenPawn heldChicken = currentGrabbedPrey;
             if (heldChicken != null)
             {
                 heldChicken.CurrentHolder.DropGrabbedActor();
-                heldChicken.NotifyReleased(this.Grabber);
-                this.currentGrabbedPrey = null;
+                heldChicken.NotifyReleased(Grabber);
+                currentGrabbedPrey = null;
             }
         }
-        return;
     }
 
     /// <summary>
@@ -76,23 +72,21 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public override void NotifyGrabbed()
     {
-        if (this.currentGrabbedPrey != null)
+        if (currentGrabbedPrey != null)
         {
-            ChickenPawn heldChicken = this.currentGrabbedPrey;
+            ChickenPawn heldChicken = currentGrabbedPrey;
             if (heldChicken != null)
             {
-                heldChicken.NotifyReleased(this.Grabber);
-                this.currentGrabbedPrey = null;
+                heldChicken.NotifyReleased(Grabber);
+                currentGrabbedPrey = null;
             }
         }
-        this.GoToState(ChickenAI.ChickenState.Grabbed);
-        return;
+        GoToState(ChickenState.Grabbed);
     }
 
-    private void GetCarryPosition(out UnityEngine.Vector3 newLoc, out UnityEngine.Quaternion newRot)
+    private void GetCarryPosition(out Vector3 newLoc, out Quaternion newRot)
     {
-        this.myFoxPawn.GetCarryPosition(out newLoc, out newRot);
-        return;
+        myFoxPawn.GetCarryPosition(out newLoc, out newRot);
     }
 
     /// <summary>
@@ -103,7 +97,6 @@ public class ChickenAI_Fox : ChickenAI
     private bool FindPrey()
     {
         ChickenPawn_Chicken closestPrey = null;
-        float distance = 0f;
         // 9999 acts as "no candidate yet". A chicken 9999 or more units away is never chosen.
         float minDistance = 9999f;
         // The list is copied to an array first, so the loop runs over a snapshot of the chickens
@@ -111,7 +104,7 @@ public class ChickenAI_Fox : ChickenAI
         ChickenPawn[] chickens = Utilities.GetSpawnManager().ChickensInPlay.ToArray();
         foreach (ChickenPawn_Chicken chicken in chickens)
         {
-            if (!chicken.AllowDragging(this.Grabber) || chicken.currentTimeOutStage == TimeoutStage.TO_STAGE_THREE)
+            if (!chicken.AllowDragging(Grabber) || chicken.currentTimeOutStage == TimeoutStage.TO_STAGE_THREE)
             {
                 continue;
             }
@@ -119,7 +112,7 @@ public class ChickenAI_Fox : ChickenAI
             {
                 continue;
             }
-            distance = Vector3.Magnitude(chicken.myTransform.position - this.myTransform.position);
+            float distance = Vector3.Magnitude(chicken.myTransform.position - myTransform.position);
             if (distance < minDistance)
             {
                 minDistance = distance;
@@ -129,7 +122,7 @@ public class ChickenAI_Fox : ChickenAI
         if (closestPrey != null)
         {
             closestPrey.SetTargeted(this);
-            this.currentPrey = closestPrey;
+            currentPrey = closestPrey;
             return true;
         }
         return false;
@@ -141,7 +134,6 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public bool FindDragPoint()
     {
-        float distance = 0f;
         float minDistance = 9999f;
         FoxVolume closestDragVolume = null;
         FoxVolume[] foxVolumeArray = Utilities.GetFoxVolumes();
@@ -151,7 +143,7 @@ public class ChickenAI_Fox : ChickenAI
             {
                 continue;
             }
-            distance = Vector3.Magnitude(foxVolume.myTransform.position - this.rigidbody.position);
+            float distance = Vector3.Magnitude(foxVolume.myTransform.position - rigidbody.position);
             if (distance < minDistance)
             {
                 minDistance = distance;
@@ -160,7 +152,7 @@ public class ChickenAI_Fox : ChickenAI
         }
         if (closestDragVolume != null)
         {
-            this.DragBackVolume = closestDragVolume;
+            DragBackVolume = closestDragVolume;
             return true;
         }
         return false;
@@ -172,16 +164,16 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public bool IsPreyValid()
     {
-        if (this.currentPrey == null)
+        if (currentPrey == null)
         {
             return false;
         }
-        if ((!this.currentPrey.gameObject.active))
+        if (!currentPrey.gameObject.active)
         {
-            this.currentPrey = null;
+            currentPrey = null;
             return false;
         }
-        return this.currentPrey.AllowDragging(this.Grabber) && this.currentPrey.TargetedBy == this;
+        return currentPrey.AllowDragging(Grabber) && currentPrey.TargetedBy == this;
     }
 
     /// <summary>
@@ -190,30 +182,29 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public override void EndState(ChickenAI.ChickenState nextState)
     {
-        if (this.CurrentState == ChickenAI.ChickenState.Passive)
+        if (CurrentState == ChickenState.Passive)
         {
-            if (base.IsInvoking("BeginHunt"))
+            if (IsInvoking("BeginHunt"))
             {
-                base.CancelInvoke("BeginHunt");
+                CancelInvoke("BeginHunt");
             }
         }
-        else if (this.CurrentState == ChickenAI.ChickenState.DragPrey)
+        else if (CurrentState == ChickenState.DragPrey)
         {
-            this.myFoxPawn.EndDragging();
-            base.CancelInvoke("CheckVolumeEntry");
-            base.CancelInvoke("CheckStuckTimer");
+            myFoxPawn.EndDragging();
+            CancelInvoke("CheckVolumeEntry");
+            CancelInvoke("CheckStuckTimer");
         }
-        else if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        else if (CurrentState == ChickenState.HuntPrey)
         {
-            base.CancelInvoke("CheckStuckTimer");
-            if (this.currentPrey != null)
+            CancelInvoke("CheckStuckTimer");
+            if (currentPrey != null)
             {
                 // Releases the target mark so other foxes may pick this chicken in FindPrey.
-                this.currentPrey.SetTargeted(null);
+                currentPrey.SetTargeted(null);
             }
         }
         base.EndState(nextState);
-        return;
     }
 
     /// <summary>
@@ -222,30 +213,29 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public override void BeginState(ChickenAI.ChickenState previousState)
     {
-        if (this.CurrentState == ChickenAI.ChickenState.Passive)
+        if (CurrentState == ChickenState.Passive)
         {
-            if ((!this.myPawn.bDestroyed))
+            if (!myPawn.bDestroyed)
             {
-                base.Invoke("BeginHunt", this.RestartHuntDelay);
+                Invoke("BeginHunt", RestartHuntDelay);
             }
         }
-        else if (this.CurrentState == ChickenAI.ChickenState.DragPrey)
+        else if (CurrentState == ChickenState.DragPrey)
         {
-            this.FindDragPoint();
+            FindDragPoint();
             // Checks every 0.25 s, starting at once, whether the fox has reached its drop-off
             // volume.
-            base.InvokeRepeating("CheckVolumeEntry", 0f, 0.25f);
-            this.myFoxPawn.BeginDragging();
+            InvokeRepeating("CheckVolumeEntry", 0f, 0.25f);
+            myFoxPawn.BeginDragging();
         }
-        else if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        else if (CurrentState == ChickenState.HuntPrey)
         {
-            this.FindPrey();
+            FindPrey();
             // A BeginHunt still pending from an earlier schedule is cancelled, so it cannot
             // re-enter HuntPrey while the hunt is already running.
-            base.CancelInvoke("BeginHunt");
+            CancelInvoke("BeginHunt");
         }
         base.BeginState(previousState);
-        return;
     }
 
     /// <summary>
@@ -255,37 +245,35 @@ public class ChickenAI_Fox : ChickenAI
     /// </summary>
     public override void CheckStuckTimer()
     {
-        if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        if (CurrentState == ChickenState.HuntPrey)
         {
-            if ((Vector3.Magnitude(this.myTransform.position - this.PreviousStandLocation) < 0.01952f))
+            if (Vector3.Magnitude(myTransform.position - PreviousStandLocation) < 0.01952f)
             {
-                this.DropGrabbedActor();
-                this.myFoxPawn.HandleFailedCapture(null);
+                DropGrabbedActor();
+                myFoxPawn.HandleFailedCapture(null);
             }
             // The reference point is stored after each check, so the next check measures movement
             // from this moment.
-            this.PreviousStandLocation = this.myTransform.position;
+            PreviousStandLocation = myTransform.position;
         }
-        else if (this.CurrentState == ChickenAI.ChickenState.DragPrey)
+        else if (CurrentState == ChickenState.DragPrey)
         {
-            if ((Vector3.Magnitude(this.myTransform.position - this.PreviousStandLocation) < 0.01952f))
+            if (Vector3.Magnitude(myTransform.position - PreviousStandLocation) < 0.01952f)
             {
-                this.DropGrabbedActor();
-                this.myFoxPawn.HandleFailedCapture(null);
+                DropGrabbedActor();
+                myFoxPawn.HandleFailedCapture(null);
             }
-            this.PreviousStandLocation = this.myTransform.position;
+            PreviousStandLocation = myTransform.position;
         }
         else
         {
             base.CheckStuckTimer();
         }
-        return;
     }
 
     public override void Update()
     {
         base.Update();
-        return;
     }
 
     /// <summary>
@@ -293,116 +281,107 @@ public class ChickenAI_Fox : ChickenAI
     /// is taken whether it hits the fox's solid collider or only its trigger. The Stay variants
     /// also catch a chicken that became draggable while already touching the fox.
     /// </summary>
-    private void OnCollisionEnter(UnityEngine.Collision hit)
+    private void OnCollisionEnter(Collision hit)
     {
-        ChickenPawn_Chicken chicken = null;
-        if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        if (CurrentState == ChickenState.HuntPrey)
         {
-            chicken = hit.collider.gameObject.GetComponent<ChickenPawn_Chicken>();
-            if ((chicken != null && (chicken.AllowDragging(this.Grabber))))
+            ChickenPawn_Chicken chicken = hit.collider.gameObject.GetComponent<ChickenPawn_Chicken>();
+            if (chicken != null && chicken.AllowDragging(Grabber))
             {
-                chicken.NotifyCarried(this.Grabber);
+                chicken.NotifyCarried(Grabber);
                 // Once grabbed, the chicken moves from currentPrey to currentGrabbedPrey. Its
                 // target mark is cleared because it is now carried rather than chased.
-                this.currentGrabbedPrey = chicken;
-                if (this.currentGrabbedPrey != null)
+                currentGrabbedPrey = chicken;
+                if (currentGrabbedPrey != null)
                 {
-                    this.currentGrabbedPrey.SetTargeted(null);
+                    currentGrabbedPrey.SetTargeted(null);
                 }
-                this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.GoToState(ChickenAI.ChickenState.DragPrey);
-                this.currentPrey = null;
+                myFoxPawn.PlaySound(myFoxPawn.CarryingSound);
+                GoToState(ChickenState.DragPrey);
+                currentPrey = null;
             }
         }
         else
         {
             // Outside the hunt, contact only bumps.
-            this.Bump(hit);
+            Bump(hit);
         }
-        return;
     }
 
-    private void OnTriggerEnter(UnityEngine.Collider other)
+    private void OnTriggerEnter(Collider other)
     {
-        this.CheckHunt(other);
-        return;
+        CheckHunt(other);
     }
 
-    private void OnTriggerStay(UnityEngine.Collider other)
+    private void OnTriggerStay(Collider other)
     {
-        this.CheckHunt(other);
-        return;
+        CheckHunt(other);
     }
 
-    public void CheckHunt(UnityEngine.Collider other)
+    public void CheckHunt(Collider other)
     {
-        ChickenPawn_Chicken chicken = null;
-        if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        if (CurrentState == ChickenState.HuntPrey)
         {
-            chicken = other.gameObject.GetComponent<ChickenPawn_Chicken>();
-            if ((chicken != null && (chicken.AllowDragging(this.Grabber))))
+            ChickenPawn_Chicken chicken = other.gameObject.GetComponent<ChickenPawn_Chicken>();
+            if (chicken != null && chicken.AllowDragging(Grabber))
             {
-                chicken.NotifyCarried(this.Grabber);
-                this.currentGrabbedPrey = chicken;
-                if (this.currentGrabbedPrey != null)
+                chicken.NotifyCarried(Grabber);
+                currentGrabbedPrey = chicken;
+                if (currentGrabbedPrey != null)
                 {
-                    this.currentGrabbedPrey.SetTargeted(null);
+                    currentGrabbedPrey.SetTargeted(null);
                 }
-                this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.GoToState(ChickenAI.ChickenState.DragPrey);
-                this.currentPrey = null;
+                myFoxPawn.PlaySound(myFoxPawn.CarryingSound);
+                GoToState(ChickenState.DragPrey);
+                currentPrey = null;
             }
         }
-        return;
     }
 
-    private void OnCollisionStay(UnityEngine.Collision hit)
+    private void OnCollisionStay(Collision hit)
     {
-        ChickenPawn_Chicken chicken = null;
-        if (this.CurrentState == ChickenAI.ChickenState.HuntPrey)
+        if (CurrentState == ChickenState.HuntPrey)
         {
-            chicken = hit.collider.gameObject.GetComponent<ChickenPawn_Chicken>();
-            if ((chicken != null && (chicken.AllowDragging(this.Grabber))))
+            ChickenPawn_Chicken chicken = hit.collider.gameObject.GetComponent<ChickenPawn_Chicken>();
+            if (chicken != null && chicken.AllowDragging(Grabber))
             {
-                chicken.NotifyCarried(this.Grabber);
-                this.currentGrabbedPrey = chicken;
-                if (this.currentGrabbedPrey != null)
+                chicken.NotifyCarried(Grabber);
+                currentGrabbedPrey = chicken;
+                if (currentGrabbedPrey != null)
                 {
-                    this.currentGrabbedPrey.SetTargeted(null);
+                    currentGrabbedPrey.SetTargeted(null);
                 }
-                this.myFoxPawn.PlaySound(this.myFoxPawn.CarryingSound);
-                this.GoToState(ChickenAI.ChickenState.DragPrey);
-                this.currentPrey = null;
+                myFoxPawn.PlaySound(myFoxPawn.CarryingSound);
+                GoToState(ChickenState.DragPrey);
+                currentPrey = null;
             }
         }
         else
         {
-            this.Bump(hit);
+            Bump(hit);
         }
-        return;
     }
 
     private void CheckVolumeEntry()
     {
-        if (this.DragBackVolume != null)
+        if (DragBackVolume != null)
         {
             // Being inside the volume is what the pawn is told about. Any handling after that
             // belongs to the pawn.
-            if (this.DragBackVolume.EncompassesPoint(this.myTransform.position))
+            if (DragBackVolume.EncompassesPoint(myTransform.position))
             {
-                this.myFoxPawn.NotifyInFoxVolume(this.DragBackVolume, this.DragBackVolume.spawnMang);
+                myFoxPawn.NotifyInFoxVolume(DragBackVolume, DragBackVolume.spawnMang);
             }
         }
-        return;
     }
 
     public override void DoDragPrey()
     {
         // The drop-off point is searched again if none is known. With no volume at all, the fox
         // simply does nothing this frame.
-        if (this.DragBackVolume == null)
+        if (DragBackVolume == null)
         {
-            if ((!this.FindDragPoint()))
+            if (!FindDragPoint())
             {
                 return;
             }
@@ -410,74 +389,71 @@ public class ChickenAI_Fox : ChickenAI
         // A repeat rate of 0 with InvokeRepeating gives a single call after StuckTimerCheckDelay
         // (5.5 s, set in Start). The IsInvoking guard keeps frame-by-frame calls from stacking
         // timers, and the check measures from where the fox stood when it was scheduled.
-        if ((!this.IsInvoking("CheckStuckTimer")))
+        if (!IsInvoking("CheckStuckTimer"))
         {
-            this.PreviousStandLocation = this.myTransform.position;
-            base.InvokeRepeating("CheckStuckTimer", this.StuckTimerCheckDelay, 0f);
+            PreviousStandLocation = myTransform.position;
+            InvokeRepeating("CheckStuckTimer", StuckTimerCheckDelay, 0f);
         }
         // If the volume cannot be reached, the fox heads to the graph node nearest it instead.
         // (-1,-1,-1) is the "no node" result, and the old target is kept in that case.
-        if (this.MyAIFollow.IsReachable(this.DragBackVolume.transform.position))
+        if (MyAIFollow.IsReachable(DragBackVolume.transform.position))
         {
-            this.MyAIFollow.targetPosition = this.DragBackVolume.transform.position;
+            MyAIFollow.targetPosition = DragBackVolume.transform.position;
         }
         else
         {
-            UnityEngine.Vector3 nearestNode = this.MyAIFollow.GetNearestNode(this.DragBackVolume.transform.position);
-            if (nearestNode != new UnityEngine.Vector3(-1f, -1f, -1f))
+            Vector3 nearestNode = MyAIFollow.GetNearestNode(DragBackVolume.transform.position);
+            if (nearestNode != new Vector3(-1f, -1f, -1f))
             {
-                this.MyAIFollow.targetPosition = nearestNode;
+                MyAIFollow.targetPosition = nearestNode;
             }
         }
-        return;
     }
 
     public override void UpdateCarriedChicken()
     {
-        if (this.currentGrabbedPrey != null)
+        if (currentGrabbedPrey != null)
         {
-            UnityEngine.Vector3 newLoc;
-            UnityEngine.Quaternion newRot;
-            this.GetCarryPosition(out newLoc, out newRot);
+            Vector3 newLoc;
+            Quaternion newRot;
+            GetCarryPosition(out newLoc, out newRot);
             // The carried chicken is moved to the pawn's carry position and rotation on every
             // update.
-            this.currentGrabbedPrey.UpdateDragLocation(newLoc, base.gameObject, true, newRot);
+            currentGrabbedPrey.UpdateDragLocation(newLoc, gameObject, true, newRot);
         }
-        return;
     }
 
     public override void DoHuntPreyAction()
     {
-        if (this.currentPrey == null)
+        if (currentPrey == null)
         {
             // If no prey is found, a Wander transition is requested. The validity check below also
             // fails when currentPrey is null, so the frame ends there.
-            if (!this.FindPrey())
+            if (!FindPrey())
             {
-                this.GoToState(ChickenAI.ChickenState.Wander);
+                GoToState(ChickenState.Wander);
             }
         }
-        if ((!this.IsPreyValid()))
+        if (!IsPreyValid())
         {
-            this.GoToState(ChickenAI.ChickenState.Wander);
+            GoToState(ChickenState.Wander);
             return;
         }
-        if ((!this.IsInvoking("CheckStuckTimer")))
+        if (!IsInvoking("CheckStuckTimer"))
         {
-            base.InvokeRepeating("CheckStuckTimer", this.StuckTimerCheckDelay, 0f);
+            InvokeRepeating("CheckStuckTimer", StuckTimerCheckDelay, 0f);
         }
-        if (this.MyAIFollow.IsReachable(this.currentPrey.transform.position))
+        if (MyAIFollow.IsReachable(currentPrey.transform.position))
         {
-            this.MyAIFollow.targetPosition = this.currentPrey.transform.position;
+            MyAIFollow.targetPosition = currentPrey.transform.position;
         }
         else
         {
-            UnityEngine.Vector3 nearestNode = this.MyAIFollow.GetNearestNode(this.currentPrey.transform.position);
-            if (nearestNode != new UnityEngine.Vector3(-1f, -1f, -1f))
+            Vector3 nearestNode = MyAIFollow.GetNearestNode(currentPrey.transform.position);
+            if (nearestNode != new Vector3(-1f, -1f, -1f))
             {
-                this.MyAIFollow.targetPosition = nearestNode;
+                MyAIFollow.targetPosition = nearestNode;
             }
         }
-        return;
     }
 }
