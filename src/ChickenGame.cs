@@ -15,7 +15,7 @@ public class ChickenGame : MonoBehaviour
 	/// </summary>
 	public struct FloatingDamageEntry
 	{
-		public global::UnityEngine.GUIText Obj;
+		public GUIText Obj;
 		public float LifeSpan;
 		public float StartTime;
 		public float FloatUpSpeed;
@@ -41,7 +41,7 @@ public class ChickenGame : MonoBehaviour
 	private int lastFoxPickupTime;
 	public BitmapFont FloatingFont;
 	public float FontSize;
-	public List<ChickenGame.FloatingDamageEntry> FloatingDamageEntries = new List<ChickenGame.FloatingDamageEntry>();
+	public List<FloatingDamageEntry> FloatingDamageEntries = new List<FloatingDamageEntry>();
 	public float TimeSinceScoreAdded = 1f;
 	public float TimeSinceChickenPowerChanged = 1f;
 	public bool showBeginPopup = true;
@@ -56,10 +56,6 @@ public class ChickenGame : MonoBehaviour
 	public float DefaultX = 800f;
 	public string OpenFeintLeaderBoardID;
 	private ChickenPlayerController playerController;
-
-	public ChickenGame()
-	{
-	}
 
 	private void Awake()
 	{
@@ -141,17 +137,17 @@ public class ChickenGame : MonoBehaviour
 		bIsFirstWin = !cHighScore.CompletedLevel[GetCampaignIndex()];
 	}
 
-	public void AddFloatingTextEntry(global::UnityEngine.Vector3 Position, string textString, global::UnityEngine.Color textColor, float displayScale, float displayTime, float yOffset, float FloatUpSpeed, bool bCentered)
+	public void AddFloatingTextEntry(Vector3 Position, string textString, Color textColor, float displayScale, float displayTime, float yOffset, float FloatUpSpeed, bool bCentered)
 	{
-		FloatingDamageEntry entry = default(FloatingDamageEntry);
-		GameObject textObject = null;
+		FloatingDamageEntry entry = new FloatingDamageEntry();
+		GameObject textObject;
 		if (EnablePool)
 		{
 			textObject = ObjectPool.instance.GetObjectForType("FloatingText", true);
 		}
 		else
 		{
-			textObject = UnityEngine.Object.Instantiate(FloatingText) as GameObject;
+			textObject = Instantiate(FloatingText) as GameObject;
 		}
 		entry.Obj = textObject.GetComponent<GUIText>();
 		entry.Obj.material.color = textColor;
@@ -188,7 +184,7 @@ public class ChickenGame : MonoBehaviour
 		FloatingDamageEntries.Add(entry);
 	}
 
-	public void AddFloatingTextEntry(global::UnityEngine.Vector3 Position, string textString, global::UnityEngine.Color textColor, float displayScale, float displayTime, bool bCentered)
+	public void AddFloatingTextEntry(Vector3 Position, string textString, Color textColor, float displayScale, float displayTime, bool bCentered)
 	{
 		AddFloatingTextEntry(Position, textString, textColor, displayScale, displayTime, 0f, 85f, bCentered);
 	}
@@ -215,7 +211,7 @@ public class ChickenGame : MonoBehaviour
 				}
 				else
 				{
-					UnityEngine.Object.Destroy(FloatingDamageEntries[i].Obj.gameObject);
+					Destroy(FloatingDamageEntries[i].Obj.gameObject);
 				}
 				FloatingDamageEntries.RemoveAt(i);
 			}
@@ -359,7 +355,7 @@ public class ChickenGame : MonoBehaviour
 	{
 		if (playerController == null)
 		{
-			playerController = UnityEngine.Object.FindObjectOfType(typeof(ChickenPlayerController)) as ChickenPlayerController;
+			playerController = FindObjectOfType(typeof(ChickenPlayerController)) as ChickenPlayerController;
 		}
 		return playerController;
 	}
@@ -368,14 +364,13 @@ public class ChickenGame : MonoBehaviour
 	{
 		for (int i = 0; i < FloatingDamageEntries.Count; i++)
 		{
-			float alpha;
 			// Fades over the last 0.75 s of LifeSpan after a 0.3 s fade-in. Because 0.3/0.33 is
 			// below 1, alpha jumps briefly at the 0.3 s switch.
 			float fadeOut = FloatingDamageEntries[i].LifeSpan / 0.75f;
 			float elapsed = Time.timeSinceLevelLoad - FloatingDamageEntries[i].StartTime;
-			alpha = elapsed > 0.3f ? Mathf.Clamp(fadeOut, 0f, 1f) : elapsed / 0.33f;
+			float alpha = elapsed > 0.3f ? Mathf.Clamp(fadeOut, 0f, 1f) : elapsed / 0.33f;
 			Color color = FloatingDamageEntries[i].Obj.material.color;
-			color.a = 1f * alpha;
+			color.a = alpha;
 			FloatingDamageEntries[i].Obj.material.color = color;
 		}
 	}
@@ -535,7 +530,7 @@ public class ChickenGame : MonoBehaviour
 	private void OnApplicationPause()
 	{
 		// A pause or focus event in roughly the first second of play does not pause the game.
-		if (secondsPassed > 1f)
+		if (secondsPassed > 1)
 		{
 			PauseGame();
 		}
@@ -543,7 +538,7 @@ public class ChickenGame : MonoBehaviour
 
 	private void OnApplicationFocus()
 	{
-		if (secondsPassed > 1f)
+		if (secondsPassed > 1)
 		{
 			PauseGame();
 		}
@@ -586,7 +581,7 @@ public class ChickenGame : MonoBehaviour
 	{
 		Time.timeScale = 0f;
 		Utilities.GetAudioManager().PauseGameSounds();
-		foreach (ChickenPawn pawn in UnityEngine.Object.FindObjectsOfType(typeof(ChickenPawn)))
+		foreach (ChickenPawn pawn in FindObjectsOfType(typeof(ChickenPawn)))
 		{
 			pawn.StopDraggedSound();
 		}
