@@ -46,7 +46,7 @@ public abstract class BaseTutorialState
         // Corrects the height for screen shape. Example: 1920x1080 gives aspect 1.778 and a
         // divisor of 0.956, so textOrigY becomes about 0.154. The division is in place, so call
         // Start only once per instance.
-        float aspect = (float)Screen.width / (float)Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         textOrigY /= (1.7f / aspect);
         textLargeY /= (1.7f / aspect);
 

@@ -262,7 +262,7 @@ public class ChickenAI : MonoBehaviour
 				}
 				else
 				{
-					GoToState(ChickenAI.ChickenState.Wander);
+					GoToState(ChickenState.Wander);
 				}
 				//IsSafe
 			}
@@ -286,7 +286,7 @@ public class ChickenAI : MonoBehaviour
 				}
 				else 
 				{
-					GoToState(ChickenAI.ChickenState.Wander);
+					GoToState(ChickenState.Wander);
 				}
 			}
 			

@@ -717,11 +717,11 @@ public class ChickenHud : MonoBehaviour
         startX -= (1.0f - scaling) * (3.0f * xSpacing);
         for (int i = 0; i < 3; i++)
         {
-            float starNum = (float)i;
+            float starNum = i;
 
             // numericStars works out to i + 0.5, the point where star i turns half. Example: with
             // 1.6 stars, star 0 is full, star 1 is half (1.6 >= 1.5) and star 2 is empty.
-            float numericStars = ((((float)(i + 1)) + starNum) / 2.0f);
+            float numericStars = (i + 1 + starNum) / 2.0f;
 
             Rect StarRect = new Rect(startX + (i * xSpacing), startY, starHeight, starHeight);
 
@@ -757,9 +757,9 @@ public class ChickenHud : MonoBehaviour
     {
         for (int i = 0; i < StarsTextures.Count; i++)
         {
-            float starNum = (float)i;
+            float starNum = i;
 
-            float numericStars = ((((float)(i + 1)) + starNum) / 2.0f);
+            float numericStars = (i + 1 + starNum) / 2.0f;
 
             Texture starTexture = null;
 

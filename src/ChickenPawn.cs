@@ -772,8 +772,8 @@ public class ChickenPawn : MonoBehaviour
 		// Without pooling, the pathing components are removed before the object is destroyed.
 		if(!EnablePool)
 		{ 
-            UnityEngine.Object.Destroy(gameObject.GetComponent<AIFollow>());
-            UnityEngine.Object.Destroy(gameObject.GetComponent<Seeker>());
+            Destroy(gameObject.GetComponent<AIFollow>());
+            Destroy(gameObject.GetComponent<Seeker>());
 		}
 		Utilities.GetAudioManager().PlayChickenSound(DiedSound);
 		DestroyObject();
@@ -848,7 +848,7 @@ public class ChickenPawn : MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 		}
 	}
 	

@@ -69,7 +69,7 @@ public class ChickenPawn_Chicken : ChickenPawn
     /// Starts zeroed; LoadDefaultValues before any SaveDefaultValues would copy zeros and nulls
     /// over every field.
     /// </summary>
-    private ChickenPawn_Chicken.DefaultValues defaultValues = new ChickenPawn_Chicken.DefaultValues();
+    private DefaultValues defaultValues = new DefaultValues();
 
     // Generic Aggro stats
     public float TimeOutTime = 20;
@@ -513,7 +513,7 @@ public class ChickenPawn_Chicken : ChickenPawn
         CurrentHolder.DraggedChicken = this;
 
         // Null when the grabber is not a fox, so CarriedBy is only set for fox carries.
-        CarriedBy = Grabber.gameObject.GetComponent<ChickenAI_Fox>() as ChickenAI_Fox;
+        CarriedBy = Grabber.gameObject.GetComponent<ChickenAI_Fox>();
 
         base.NotifyCarried(Grabber);
     }

@@ -26,7 +26,7 @@ public class ChickenPawn_Fox : ChickenPawn
     public GameObject BiteSocket; // Socket where a grabbed chicken is zeroed to on fox
     public AudioClip CarryingSound;
 
-    private ChickenPawn_Fox.DefaultValues defaultValues = new ChickenPawn_Fox.DefaultValues();
+    private DefaultValues defaultValues = new DefaultValues();
 
     private FoxVolume OccupiedFoxVolume;
     private ChickenAI_Fox myFoxAIController; // Controller responsible for this chicken

@@ -104,7 +104,7 @@ public class ChickenPlayerController : MonoBehaviour
             // If we drag a chicken pawn, notify it's dragged function
             if (grabbedChicken != null)
             {
-                ChickenPawn touchedPawn = grabbedChicken.GetComponent<ChickenPawn>() as ChickenPawn;
+                ChickenPawn touchedPawn = grabbedChicken.GetComponent<ChickenPawn>();
 
                 // Touch is only reported if the pawn accepts this dragger, so a pawn held
                 // elsewhere is not grabbed.

@@ -138,7 +138,7 @@ public class ChickenSpawnManager : MonoBehaviour
         }
 
         // The bomb hint needs more than 20 chickens (a fixed number, not MaxAllowedChickens), more
-        // than 5 chickens at or past ETOS_TimeOut_One, or more than 2 foxes holding prey. Outside
+        // than 5 chickens at or past TO_STAGE_ONE, or more than 2 foxes holding prey. Outside
         // the tutorial a bomb must also be available.
         if(ChickenCount > 20 || WanderingChicks > 5 || GrabbedChicks > 2)
         {

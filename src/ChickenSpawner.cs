@@ -55,7 +55,7 @@ public class ChickenSpawner : MonoBehaviour
 		GameObject retVal;
 		// Random.Range with ints excludes the upper bound, giving 0..9 and then 0.0..0.9. Only
 		// 0.6..0.9 exceed 0.5, so 4 in 10 are chickens and 6 in 10 roosters.
-		float choice = (float)Random.Range(0, 10);
+		float choice = Random.Range(0, 10);
 		choice /= 10.0f;
 		
 		if(choice > 0.5f)
