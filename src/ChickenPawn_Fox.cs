@@ -61,7 +61,7 @@ public class ChickenPawn_Fox : ChickenPawn
     public override void Awake()
     {
         // Looked up before base.Awake so the controller is set before the base Awake runs.
-        myFoxAIController = gameObject.GetComponent<ChickenAI_Fox>() as ChickenAI_Fox;
+        myFoxAIController = gameObject.GetComponent<ChickenAI_Fox>();
         base.Awake();
     }
 

@@ -48,7 +48,7 @@ public class ChickenPlayerController : MonoBehaviour
             return;
 
         // Mouse button 0 also serves as the primary touch on device.
-        if ((Input.GetMouseButton(0)))
+        if (Input.GetMouseButton(0))
         {
             // Track when the first touch down was fired so we
             // can ensure that we pass the passing finger and these
