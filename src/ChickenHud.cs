@@ -911,7 +911,7 @@ public class ChickenHud : MonoBehaviour
         {
             // The shown score climbs in step with fLambdaTime. It is clamped to the exact
             // Game.Score once fLambdaTime passes fStarTime.
-            currentScore = (int)((float)Game.Score * fLambdaTime / fStarTime);
+            currentScore = (int)(Game.Score * fLambdaTime / fStarTime);
             fLambdaTime += 0.015f;
             if (fLambdaTime > fStarTime)
             {
